@@ -121,8 +121,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
-
         public static void LogError(object message, Object context = null) => Console.Error.WriteLine(message);
     }
 }

@@ -27,6 +27,9 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
+        /// <summary>
+        /// Of the component types, only RectTransform is taken, as the object's transform.
+        /// </summary>
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

@@ -12,7 +12,7 @@ using UnityEngine.Localization.Settings;
 public static class Program
 {
     public const float Step = 0.02f;
-    public const string Help = "commands: hold|release W|S|A|D|left|right, move X Y, wait SECONDS, volume|sensitivity 0..1, language en|ru|es, vhs, reload, quit";
+    private const string Help = "commands: hold|release W|S|A|D|left|right, move X Y, wait SECONDS, volume|sensitivity 0..1, language en|ru|es, vhs, reload, quit";
 
     private static readonly Dictionary<string, string> Buttons = new Dictionary<string, string> {
         ["W"] = "See up", ["S"] = "See down", ["A"] = "L", ["D"] = "R", ["left"] = "mouse 0", ["right"] = "mouse 1"

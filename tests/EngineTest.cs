@@ -55,10 +55,4 @@ public abstract class EngineTest
     }
 
     protected static int Played(string clip) => AudioSource.started.Count(played => played.name == clip);
-
-    protected static void Frames(float seconds)
-    {
-        for (float time = 0; time < seconds; time += Program.Step)
-            Engine.Frame(Program.Step);
-    }
 }

@@ -19,13 +19,13 @@ public class PartsTests : EngineTest
         music.audioSource = gameObject.AddComponent<AudioSource>();
         AudioClip next = new AudioClip { name = "next" };
         music.SetMusic(next);
-        Frames(0.5f);
+        Run("wait 0.5");
         Assert.InRange(music.audioSource.volume, 0.4f, 0.6f);
         Assert.Null(music.audioSource.clip);
-        Frames(0.6f);
+        Run("wait 0.6");
         Assert.Same(next, music.audioSource.clip);
         Assert.True(music.audioSource.isPlaying);
-        Frames(1);
+        Run("wait 1");
         Assert.Equal(1, music.audioSource.volume);
     }
 
@@ -37,10 +37,10 @@ public class PartsTests : EngineTest
         gameObject.AddComponent<Pauser>();
         source.Play();
         Time.timeScale = 0;
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.False(source.isPlaying);
         Time.timeScale = 1;
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.True(source.isPlaying);
     }
 
@@ -107,12 +107,12 @@ public class PartsTests : EngineTest
         button.onFadeOutEnd.AddListener(() => ended++);
         button.SetAlpha(0);
         button.FadeIn();
-        Frames(0.3f);
+        Run("wait 0.3");
         Assert.Equal((1f, 1f), (button.buttonText.color.a, button.buttonImage.color.a));
         button.FadeOut(0.5f);
-        Frames(1.3f);
+        Run("wait 1.3");
         Assert.Equal(0, ended);
-        Frames(0.3f);
+        Run("wait 0.3");
         Assert.Equal((0f, 0f, 1), (button.buttonText.color.a, button.buttonImage.color.a, ended));
     }
 
@@ -128,11 +128,11 @@ public class PartsTests : EngineTest
         picture.AddComponent<Image>().sprite = new Sprite { rect = new Rect(new Vector2(0, 0), new Vector2(200, 100)) };
         CanvasFitter fitter = picture.AddComponent<CanvasFitter>();
         fitter.paddingPercent = 0.1f;
-        Frames(0.02f);
+        Run("wait 0.02");
         RectTransform pictureRect = (RectTransform)picture.transform;
         Assert.Equal("(640, 320) (80, 20)", $"{pictureRect.sizeDelta} {pictureRect.anchoredPosition}");
         fitter.fitMode = CanvasFitter.FitMode.FitHeight;
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.Equal("(320, 160)", pictureRect.sizeDelta.ToString());
 
         GameObject note = new GameObject("Note", typeof(RectTransform));
@@ -141,7 +141,7 @@ public class PartsTests : EngineTest
         noteRect.sizeDelta = new Vector2(200, 100);
         noteRect.anchoredPosition = new Vector2(450, -20);
         note.AddComponent<ClampInCanvas>().canvasRect = canvasRect;
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.Equal("(300, -20)", noteRect.anchoredPosition.ToString());
     }
 
@@ -166,10 +166,10 @@ public class PartsTests : EngineTest
         InvokeOnAwake invoke = new GameObject("Once").AddComponent<InvokeOnAwake>();
         int invoked = 0;
         invoke.@event.AddListener(() => invoked++);
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.False(invoke.gameObject.activeSelf);
         invoke.gameObject.SetActive(true);
-        Frames(0.02f);
+        Run("wait 0.02");
         Assert.Equal(1, invoked);
     }
 }

@@ -22,4 +22,10 @@ public class ConditionBlocker : MonoBehaviour
             ConditionHUB.Singleton.onChange -= UpdateState;
         }
     }
+
+    private void OnDestroy()
+    {
+        if (ConditionHUB.Singleton != null)
+            ConditionHUB.Singleton.onChange -= UpdateState;
+    }
 }

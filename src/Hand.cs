@@ -46,6 +46,7 @@ public class Hand : MonoBehaviour {
         SetSprite(handSprites[0]);
 
         currentPosition = transform.localPosition;
+        targetPosition = currentPosition;
 
         // Update stops moving and pressing keys while the game is paused or no lives are left.
         blocker.AddListener(() => Time.timeScale == 0);

@@ -2,9 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-#region dd
-
-
 [System.Serializable]
 public class ButtonCombination
 {
@@ -62,5 +59,3 @@ public class ButtonCombination
         return !(lhs == rhs);
     }
 }
-
-#endregion

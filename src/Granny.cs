@@ -54,9 +54,8 @@ public class Granny : MonoBehaviour
         // loss stops the round.
         yield return new WaitUntil(()=> waitForGuide);
         if (breakCicle) yield break;
-        float cDispersion = saveTimeMin + Random.Range(0, dispersion);
         SetSprite(save1);
-        yield return new WaitForSeconds(cDispersion);
+        yield return new WaitForSeconds(saveTimeMin + Random.Range(0, dispersion));
         if (breakCicle) yield break;
         SetSprite(save2);
         if (breakCicle) yield break;

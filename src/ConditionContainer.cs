@@ -23,9 +23,9 @@ public class ConditionContainer : ScriptableObject
 
         if (branch.branchType == BranchType.branches)
         {
-            foreach (ConditionBranch branch2 in branch.conditionBranches)
+            foreach (ConditionBranch childBranch in branch.conditionBranches)
             {
-                truesCount += (CheckBranch(branch2) ? 1 : 0);
+                truesCount += (CheckBranch(childBranch) ? 1 : 0);
             }
             length = branch.conditionBranches.Count;
         }
